@@ -1,0 +1,45 @@
+using UnityEngine;
+using System.Collections;
+
+public class EnemyGenerator : MonoBehaviour {
+    public GameObject enemyPref;
+    public float generateTime;
+    public float startTime;
+
+    private bool playerDie;
+
+    void Start () {
+        // Needs Player.Instance set first; Player assigns it in Awake, which runs before this
+        // Start.
+        Player.Instance.onDie.AddListener(PlayerDie);
+        StartCoroutine(Generate());
+    }
+
+    void Update () {
+    }
+
+    public void PlayerDie () {
+        playerDie = true;
+        StopCoroutine(Generate());
+    }
+
+    IEnumerator Generate () {
+        yield return new WaitForSeconds(startTime);
+        while (true) {
+            // Once the player is dead this only yields a frame and then spawns anyway, but new
+            // guards get no target.
+            if (playerDie) {
+                yield return null;
+            }
+            GameObject enemyGameObject = (GameObject)Instantiate(enemyPref, transform.position, transform.rotation);
+            Enemy enemy = enemyGameObject.GetComponent<Enemy>();
+            // The prefab may keep Enemy disabled so it does not act before this spawn turns it on.
+            enemy.enabled = true;
+            if (!playerDie) {
+                enemy.target = Player.Instance.transform;
+            }
+
+            yield return new WaitForSeconds(generateTime);
+        }
+    }
+}
