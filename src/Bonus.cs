@@ -126,6 +126,7 @@ public class Bonus : MonoBehaviour {
         if (buttonWeapon == null || UnityEngine.Random.Range(0, 100) > 50) {
             // Range with ints excludes the top, so this gives 10 or 20 coins.
             int coins = UnityEngine.Random.Range(1, 3) * 10;
+            InterfaceShop.Instance.coins += coins;
             InterfaceShop.Instance.InfoShow(coins.ToString() + Translater.TranslateString(" монет"), 3);
 
             Analytics.CustomEvent("openBonus", new Dictionary<string, object>

@@ -25,9 +25,6 @@ public class ButtonShopItem : MonoBehaviour
 		// bkgImage.
 		shopItem.onBuy.AddListener(UpdateButtonState);
 
-		// Only the title is translated here; UpdateButtonState later overwrites it with
-		// shopItem.displayName untranslated, so this translation lasts only until the first buy or
-		// selection change.
 		textTitle.text = Translater.TranslateString(textTitle.text);
 	}
 	
@@ -65,7 +62,7 @@ public class ButtonShopItem : MonoBehaviour
 	void UpdateButtonState()
 	{
 
-		textTitle.text = shopItem.displayName;
+		textTitle.text = Translater.TranslateString(shopItem.displayName);
 		textPrice.text = shopItem.price.ToString();
 		textCount.text = shopItem.count.ToString();
 	}

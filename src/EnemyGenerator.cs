@@ -26,10 +26,9 @@ public class EnemyGenerator : MonoBehaviour {
     IEnumerator Generate () {
         yield return new WaitForSeconds(startTime);
         while (true) {
-            // Once the player is dead this only yields a frame and then spawns anyway, but new
-            // guards get no target.
+            // Once the player is dead no more guards are sent.
             if (playerDie) {
-                yield return null;
+                yield break;
             }
             GameObject enemyGameObject = (GameObject)Instantiate(enemyPref, transform.position, transform.rotation);
             Enemy enemy = enemyGameObject.GetComponent<Enemy>();

@@ -96,17 +96,15 @@ public class GameController : MonoBehaviour {
     }
 
     /// <summary>
-    /// Analytics are sent here and again in LoadShop, so a win is reported twice, the second time
-    /// with the next level index.
+    /// LoadShop reports the won level; the index moves on after it, as the shop loads at the end of
+    /// the frame.
     /// </summary>
     public void Win()
     {
-        LevelAnalytics();
-        level += 1;
-
         gameResult.isWin = true;
 
         LoadShop();
+        level += 1;
     }
 
     public static bool ShowAd()

@@ -49,8 +49,9 @@ public class Interface : MonoBehaviour {
         float width = scrollViewWeapons.viewport.GetComponent<RectTransform>().rect.size.x;
         int visibleWeaponCount = scrollViewWeapons.content.childCount;
 
-        // Walks backward so destroying children does not shift the indices still to visit; Destroy
-        // is deferred to the end of the frame anyway.
+        // Walks backward so removing children does not shift the indices still to visit. Destroy is
+        // deferred to the end of the frame, so an unbought entry is detached first, or it would be
+        // selected below.
         for (int i = scrollViewWeapons.content.childCount - 1; i >= 0; i--) {
             Transform weaponSelect = scrollViewWeapons.content.GetChild(i);
             RectTransform weaponSize = weaponSelect.GetComponent<RectTransform>();
@@ -63,7 +64,8 @@ public class Interface : MonoBehaviour {
             }
 
             if (weapon.bought == false) {
-                Destroy(scrollViewWeapons.content.GetChild(i).gameObject);
+                weaponSelect.parent = null;
+                Destroy(weaponSelect.gameObject);
                 visibleWeaponCount--;
                 continue;
             }
