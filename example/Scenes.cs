@@ -208,15 +208,15 @@ namespace Example
             weapons.ak47 = NewWeapon("ak47", all, "AK-47", 500, 30, 8, 30, 15, bullet, true);
             weapons.m16 = NewWeapon("m16", all, "M16", 600, 30, 9, 30, 15, bullet, true);
             weapons.machineGun = NewWeapon("machineGun", all, "Пулемёт", 900, 50, 12, 100, 15, bullet, true);
-            weapons.grenade = NewWeapon("grenade", all, "Граната", 100, 20, 1, 0, 60, grenade);
+            weapons.grenade = NewWeapon("grenade", all, "Граната", 100, 20, 4, 0, 60, grenade);
             weapons.grenade.bodyState = 0;
             weapons.genesis = NewWeapon("genesis", all, "Щит", 200, 50, 0, 0, 0, null);
             weapons.grenadeSmoke = grenadeSmoke.transform;
 
-            GameObject view = Make("Main Camera", null, -200, 0);
+            GameObject view = Make("Main Camera", null, -300, 0);
             view.tag = "MainCamera";
             Camera camera = view.AddComponent<Camera>();
-            camera.orthographicSize = 150;
+            camera.orthographicSize = 75;
             new GameObject("EventSystem").AddComponent<EventSystem>();
 
             ShopItem healthKit = Make("healthKit", null).AddComponent<ShopItem>();
@@ -383,10 +383,10 @@ namespace Example
             level.isTimeLevel = true;
             level.levelTime = 15;
             level.securities = Make("Securities", root.transform).transform;
-            EnemyGenerator generator = Make("EnemyGenerator", root.transform, -76, 0).AddComponent<EnemyGenerator>();
+            EnemyGenerator generator = Make("EnemyGenerator", root.transform, -100, 0).AddComponent<EnemyGenerator>();
             generator.enemyPref = guard;
             generator.startTime = 1;
-            generator.generateTime = 5;
+            generator.generateTime = 4;
             return root;
         }
 
@@ -397,19 +397,19 @@ namespace Example
             GameObject root = new GameObject("level2");
             Level level = root.AddComponent<Level>();
             level.securities = Make("Securities", root.transform).transform;
-            Box(Make("Wall", root.transform, -330, -45), 8, 210, false);
-            Guard(level, "guardA", -250, -60);
-            Enemy patrol = Guard(level, "guardB", 40, 100);
+            Box(Make("Wall", root.transform, -340, -22.5f), 10, 105, false);
+            Guard(level, "guardA", -290, -20);
+            Enemy patrol = Guard(level, "guardB", -160, 50);
             GameObject route = Make("Waypoints", root.transform);
-            patrol.waypoints = new[] { Make("w0", route.transform, 40, 100).transform, Make("w1", route.transform, -120, 100).transform };
-            Trigger<CartridgeBox>("cartridgeBox", root, -376, 40).cartridgeCount = 10;
-            Trigger<HealthBonus>("healthBonus", root, -376, -40).health = 50;
+            patrol.waypoints = new[] { Make("w0", route.transform, -160, 50).transform, Make("w1", route.transform, -260, 50).transform };
+            Trigger<CartridgeBox>("cartridgeBox", root, -376, 30).cartridgeCount = 10;
+            Trigger<HealthBonus>("healthBonus", root, -376, -30).health = 50;
             Trigger<Crystal>("crystal", root, -396, 0);
-            Trigger<LevelExit>("exit", root, -376, -110);
-            GameObject lamp = Make("lamp", root.transform, -360.3f, 120.6f);
+            Trigger<LevelExit>("exit", root, -376, -60);
+            GameObject lamp = Make("lamp", root.transform, -360.3f, 60.6f);
             lamp.AddComponent<SpriteRenderer>().sprite = Art("lamp");
             lamp.AddComponent<PixelSnap>();
-            GameObject background = Make("background", root.transform, -200, 0);
+            GameObject background = Make("background", root.transform, -300, 0);
             background.AddComponent<SpriteRenderer>().sprite = Art("background");
             background.AddComponent<Scroller>().scrollSpeed = 2;
             return root;
