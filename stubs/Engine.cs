@@ -48,7 +48,11 @@ namespace Host
 
         public static void Reset()
         {
-            foreach (GameObject o in objects) o.destroyed = true;
+            foreach (GameObject o in objects)
+            {
+                o.destroyed = true;
+                foreach (Component c in o.components) c.destroyed = true;
+            }
             objects.Clear();
             toDestroy.Clear();
             coroutines.Clear();
