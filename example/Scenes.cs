@@ -62,10 +62,10 @@ namespace Example
             return label;
         }
 
-        static Button Click(string name, GameObject parent, UnityAction onClick, string text = null)
+        static Button Click(string name, GameObject parent, UnityAction onClick = null, string text = null)
         {
             Button button = Add<Image>(name, parent).gameObject.AddComponent<Button>();
-            button.onClick.AddListener(onClick);
+            if (onClick != null) button.onClick.AddListener(onClick);
             if (text != null) Label("Text", button.gameObject, text);
             return button;
         }
@@ -269,13 +269,13 @@ namespace Example
             kitTitle.Find("txtTitle").GetComponent<Text>().text = healthKit.displayName;
             Label("txtCount", kit);
 
-            Bonus bonus = Click("btn_bonus", content, () => { }).gameObject.AddComponent<Bonus>();
+            Bonus bonus = Click("btn_bonus", content).gameObject.AddComponent<Bonus>();
             bonus.GetComponent<Button>().onClick.AddListener(bonus.OnClick);
             bonus.title = Label("title", bonus.gameObject);
             bonus.detail = Label("detail", bonus.gameObject, "Открыть");
             bonus.hours = 2;
 
-            IAPButton store = Click("btn_coins_1000", content, () => { }, "1000").gameObject.AddComponent<IAPButton>();
+            IAPButton store = Click("btn_coins_1000", content, null, "1000").gameObject.AddComponent<IAPButton>();
             store.productId = "coins_1000";
             store.onPurchaseComplete.AddListener(shop.OnPurchaseComplite);
 
@@ -304,7 +304,7 @@ namespace Example
         /// <summary>A shop tile with its title panel, as ButtonWeapon and ButtonShopItem look it up.</summary>
         static GameObject Tile(string name, GameObject content, out Transform title)
         {
-            GameObject tile = Click(name, content, () => { }).gameObject;
+            GameObject tile = Click(name, content).gameObject;
             title = Ui("pnlTitle", tile).transform;
             Label("txtTitle", title.gameObject);
             Label("txtPrice", title.gameObject);
@@ -358,7 +358,7 @@ namespace Example
             face.joystickMove = Ui("joystickMove", ui);
             face.joystickLook = Ui("joystickLook", ui);
 
-            ButtonLevelItem kit = Click("buttonHealthKit", ui, () => { }).gameObject.AddComponent<ButtonLevelItem>();
+            ButtonLevelItem kit = Click("buttonHealthKit", ui).gameObject.AddComponent<ButtonLevelItem>();
             kit.shopItem = healthKit;
             kit.GetComponent<Button>().onClick.AddListener(kit.OnClick);
             Add<Image>("Icon", kit.gameObject);

@@ -165,16 +165,22 @@ namespace Host
         {
             Camera.current = Camera.main;
             ForEachScript(s => { if (s.GetComponent<Renderer>() is Renderer r && r.isVisible) Message(s, "OnWillRenderObject"); });
-            foreach (SpriteRenderer r in Physics2D.Live<SpriteRenderer>())
+            foreach (SpriteRenderer r in Live<SpriteRenderer>())
                 r.drawnAt = r.isVisible ? r.transform.position : (Vector3?)null;
             ForEachScript(s => Message(s, "OnRenderObject"));
             Camera.current = null;
         }
 
+        /// <summary>The components of type T on the active objects of the scene that are not being destroyed.</summary>
+        internal static List<T> Live<T>() where T : Component
+        {
+            return objects.Where(o => o.alive).SelectMany(o => o.components.OfType<T>()).ToList();
+        }
+
         /// <summary>The enabled scripts of live objects that have woken.</summary>
         static List<MonoBehaviour> Scripts()
         {
-            return Physics2D.Live<MonoBehaviour>().Where(s => s.enabled && s.awoken).ToList();
+            return Live<MonoBehaviour>().Where(s => s.enabled && s.awoken).ToList();
         }
 
         static void ForEachScript(Action<MonoBehaviour> call)

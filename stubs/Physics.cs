@@ -51,22 +51,17 @@ namespace UnityEngine
     {
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
-        internal static IEnumerable<T> Live<T>() where T : Component
-        {
-            return Engine.objects.Where(o => o.alive).SelectMany(o => o.components.OfType<T>()).ToList();
-        }
-
         static bool Live(Collider2D c) { return c.enabled && c.gameObject.alive; }
 
         internal static void Reset() { touching.Clear(); }
 
         internal static void Step()
         {
-            foreach (Rigidbody2D body in Live<Rigidbody2D>())
+            foreach (Rigidbody2D body in Engine.Live<Rigidbody2D>())
                 body.transform.position += (Vector3)(body.velocity * Engine.FrameTime);
 
             var now = new HashSet<(Collider2D, Collider2D)>();
-            List<Collider2D> colliders = Live<Collider2D>().Where(c => c.enabled).ToList();
+            List<Collider2D> colliders = Engine.Live<Collider2D>().Where(c => c.enabled).ToList();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
@@ -105,7 +100,7 @@ namespace UnityEngine
             RaycastHit2D hit = new RaycastHit2D();
             Vector2 dir = direction.normalized;
             float nearest = distance;
-            foreach (Collider2D c in Live<Collider2D>())
+            foreach (Collider2D c in Engine.Live<Collider2D>())
             {
                 Vector2 min, max;
                 if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || c.Contains(origin) || !c.Bounds(out min, out max))
@@ -135,7 +130,7 @@ namespace UnityEngine
         /// <summary>The static colliders: not a trigger, no Rigidbody2D.</summary>
         internal static List<Collider2D> Static()
         {
-            return Live<Collider2D>().Where(c => c.enabled && !c.isTrigger && c.GetComponent<Rigidbody2D>() == null).ToList();
+            return Engine.Live<Collider2D>().Where(c => c.enabled && !c.isTrigger && c.GetComponent<Rigidbody2D>() == null).ToList();
         }
     }
 }

@@ -20,7 +20,7 @@ namespace UnityEngine
         {
             get
             {
-                foreach (Camera c in Physics2D.Live<Camera>())
+                foreach (Camera c in Engine.Live<Camera>())
                     if (c.enabled && c.tag == "MainCamera") return c;
                 return null;
             }
