@@ -57,8 +57,6 @@ namespace UnityEngine
             }
         }
 
-        public Quaternion localRotation { get { return new Quaternion(localAngle); } set { localAngle = value.angle; } }
-
         public Quaternion rotation
         {
             get { return new Quaternion(localAngle + (_parent is null ? 0 : _parent.rotation.angle)); }
