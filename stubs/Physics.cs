@@ -53,6 +53,8 @@ namespace UnityEngine
 
         static bool Live(Collider2D c) { return c.enabled && c.gameObject.alive; }
 
+        static List<Collider2D> Colliders() { return Engine.Live<Collider2D>().Where(c => c.enabled).ToList(); }
+
         internal static void Reset() { touching.Clear(); }
 
         internal static void Step()
@@ -61,7 +63,7 @@ namespace UnityEngine
                 body.transform.position += (Vector3)(body.velocity * Engine.FrameTime);
 
             var now = new HashSet<(Collider2D, Collider2D)>();
-            List<Collider2D> colliders = Engine.Live<Collider2D>().Where(c => c.enabled).ToList();
+            List<Collider2D> colliders = Colliders();
             for (int i = 0; i < colliders.Count; i++)
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
@@ -100,10 +102,10 @@ namespace UnityEngine
             RaycastHit2D hit = new RaycastHit2D();
             Vector2 dir = direction.normalized;
             float nearest = distance;
-            foreach (Collider2D c in Engine.Live<Collider2D>())
+            foreach (Collider2D c in Colliders())
             {
                 Vector2 min, max;
-                if (!c.enabled || (layerMask & (1 << c.gameObject.layer)) == 0 || c.Contains(origin) || !c.Bounds(out min, out max))
+                if ((layerMask & (1 << c.gameObject.layer)) == 0 || c.Contains(origin) || !c.Bounds(out min, out max))
                     continue;
                 float enter = 0, exit = distance;
                 if (!Slab(origin.x, dir.x, min.x, max.x, ref enter, ref exit) || !Slab(origin.y, dir.y, min.y, max.y, ref enter, ref exit))
@@ -130,7 +132,7 @@ namespace UnityEngine
         /// <summary>The static colliders: not a trigger, no Rigidbody2D.</summary>
         internal static List<Collider2D> Static()
         {
-            return Engine.Live<Collider2D>().Where(c => c.enabled && !c.isTrigger && c.GetComponent<Rigidbody2D>() == null).ToList();
+            return Colliders().Where(c => !c.isTrigger && c.GetComponent<Rigidbody2D>() == null).ToList();
         }
     }
 }
