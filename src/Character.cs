@@ -67,7 +67,7 @@ public class Character : MonoBehaviour {
             if (!grenadeAnimEnd)
                 return;
             
-            if (bodyAnim != null) {
+            if (bodyAnim != null && weapon != null) {
                 bodyAnim.SetInteger("State", weapon.bodyState);
                 weaponAnim.gameObject.SetActive(weapon != Weapons.Instance.grenade);
                 weaponAnim.SetInteger("State", weapon.weaponState);
@@ -175,7 +175,7 @@ public class Character : MonoBehaviour {
 
         legs.transform.eulerAngles = new Vector3(0, 0,  angle - 90);
         // Legs show only while moving and within 60 degrees of the look angle.
-        legs.enabled = (direct.x != 0 || direct.y != 0) && Mathf.Abs(lookAngle - angle) < 60;
+        legs.enabled = (direct.x != 0 || direct.y != 0) && Mathf.Abs(Mathf.DeltaAngle(lookAngle, angle)) < 60;
 
         healthTrans.localPosition = new Vector3(0, 4.88f, 0);
 
@@ -214,7 +214,7 @@ public class Character : MonoBehaviour {
             if (bodyAnim != null) {
                 bodyAnim.SetInteger("State", STATE_GRENADE);
             }
-        } else {
+        } else if (weapon != Weapons.Instance.grenade) {
             fireAnim.Play("Fire");
             onFire.Invoke();
         }
@@ -237,7 +237,9 @@ public class Character : MonoBehaviour {
     public void Damage(float damage) {
         health -= damage;
 
-        if (health <= 0) {
+        // A dead character stays until the end of the frame, so a second hit in that frame finds
+        // it disabled and does not kill it again.
+        if (health <= 0 && enabled) {
             // onDie is raised before the corpse is spawned and the object destroyed.
             onDie.Invoke();
 

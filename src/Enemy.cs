@@ -77,8 +77,8 @@ public class Enemy : Character {
         if (target == null) {
             MoveByWaypoints();
             if (PlayerVisible()) {
-                // A listener is added each time the player is spotted while there is no target, so
-                // the same guard can hold several.
+                // A listener is added each time the player is spotted while there is no target; they
+                // are removed when the guard is destroyed.
                 Player.Instance.onDie.AddListener(OnPlayerDie);
 
                 target = Player.Instance.transform;
@@ -113,6 +113,9 @@ public class Enemy : Character {
     }
 
     void OnDestroy () {
+        if (Player.Instance != null) {
+            Player.Instance.onDie.RemoveListener(OnPlayerDie);
+        }
     }
 
     public void MoveByWaypoints () {
@@ -125,14 +128,14 @@ public class Enemy : Character {
         
         if (path.vectorPath.Count == 0) {
             // At either end of the list the direction flips, so the guard walks the waypoints back
-            // and forth: 0,1,2,1,0 for three points.
+            // and forth: 0,1,2,1,0 for three points. A single waypoint is kept.
             if (waypoint == waypoints.Length - 1) {
                 waypointDirect = -1;
             } else if (waypoint == 0) {
                 waypointDirect = 1;
             }
 
-            waypoint += waypointDirect;
+            waypoint = Mathf.Clamp(waypoint + waypointDirect, 0, waypoints.Length - 1);
 
             seeker.StartPath(transform.position, waypoints[this.waypoint].position, OnPathComplete);
             return;

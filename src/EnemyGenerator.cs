@@ -7,12 +7,13 @@ public class EnemyGenerator : MonoBehaviour {
     public float startTime;
 
     private bool playerDie;
+    private Coroutine generate;
 
     void Start () {
         // Needs Player.Instance set first; Player assigns it in Awake, which runs before this
         // Start.
         Player.Instance.onDie.AddListener(PlayerDie);
-        StartCoroutine(Generate());
+        generate = StartCoroutine(Generate());
     }
 
     void Update () {
@@ -20,7 +21,7 @@ public class EnemyGenerator : MonoBehaviour {
 
     public void PlayerDie () {
         playerDie = true;
-        StopCoroutine(Generate());
+        StopCoroutine(generate);
     }
 
     IEnumerator Generate () {

@@ -88,6 +88,10 @@ public class Player : Character {
         if (Application.platform != RuntimePlatform.Android) {
             return target;
         }
+        // A level without a "Securities" child has no guards to aim at.
+        if (Level.Instance.securities == null) {
+            return target;
+        }
         float minAngle = 360;
         Transform targetEnemy = null;
         foreach (Transform enemy in Level.Instance.securities) {

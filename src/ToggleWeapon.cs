@@ -35,9 +35,10 @@ public class ToggleWeapon : MonoBehaviour {
             return;
         }
 
-        // Only turning on does anything, so the remove branch below is never reached here.
+        // Turning off only stops this weapon updating the interface.
         if (!value)
         {
+            weapon.onCartridgeCountChanged.RemoveListener(Interface.Instance.OnWeaponChanged);
             return;
         }
 
@@ -56,7 +57,7 @@ public class ToggleWeapon : MonoBehaviour {
         // Set updating interface
         if (value)
         {
-            // The listener is added each time the toggle turns on and is never removed here.
+            // The listener is added each time the toggle turns on and removed when it turns off.
             weapon.onCartridgeCountChanged.AddListener(Interface.Instance.OnWeaponChanged);
         }
         else

@@ -86,7 +86,7 @@ namespace UnityEngine
 
         public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
         {
-            float delta = Mathf.Repeat(to.angle - from.angle + 180, 360) - 180;
+            float delta = Mathf.DeltaAngle(from.angle, to.angle);
             return new Quaternion(from.angle + Mathf.Clamp(delta, -maxDegreesDelta, maxDegreesDelta));
         }
 
@@ -105,8 +105,10 @@ namespace UnityEngine
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static float Round(float f) { return (float)Math.Round(f); }
         public static float Clamp(float value, float min, float max) { return Math.Max(min, Math.Min(max, value)); }
+        public static int Clamp(int value, int min, int max) { return Math.Max(min, Math.Min(max, value)); }
         public static float Clamp01(float value) { return Clamp(value, 0, 1); }
         public static float Repeat(float t, float length) { return Clamp(t - Floor(t / length) * length, 0, length); }
+        public static float DeltaAngle(float current, float target) { return Repeat(target - current + 180, 360) - 180; }
     }
 
     public static class Random

@@ -171,9 +171,9 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopCoroutine(IEnumerator routine)
+        public void StopCoroutine(Coroutine routine)
         {
-            Engine.coroutines.RemoveAll(c => ReferenceEquals(c.routine, routine));
+            Engine.coroutines.Remove(routine);
         }
 
         public void Invoke(string methodName, float time)

@@ -57,6 +57,9 @@ public class LevelTests : Play
         Assert.Equal("30/10", Text("textCartridges"));
         Run("click buttonRight");
         Assert.Same(Weapons.Instance.pistol, Player.Instance.weapon);
+        Player.Instance.weapon = null;
+        Run("press", "wait 0.1");
+        Assert.False(Player.Instance.GetComponent<LineRenderer>().enabled);
     }
 
     [Fact]
@@ -135,6 +138,16 @@ public class LevelTests : Play
     }
 
     [Fact]
+    public void AGuardWithOneWaypointWalksToItAndStays()
+    {
+        Level("level=1");
+        Enemy patrol = Find("guardB").GetComponent<Enemy>();
+        patrol.waypoints = patrol.waypoints.Take(1).ToArray();
+        Run("wait 3");
+        Assert.InRange(patrol.transform.position.x, -168, -152);
+    }
+
+    [Fact]
     public void AGeneratorSendsGuardsAfterThePlayerAtIntervals()
     {
         Level();
@@ -160,9 +173,10 @@ public class LevelTests : Play
     public void ADeathLeavesACryingCorpseCountsAGuardAndLosesThePlayerToTheShop()
     {
         Level("level=1");
-        string printed = Printed(() => Find("guardA").GetComponent<Enemy>().Damage(30)) + Run("wait 0.1");
+        Enemy guard = Find("guardA").GetComponent<Enemy>();
+        string printed = Printed(() => { guard.Damage(30); guard.Damage(30); }) + Run("wait 0.1");
         Assert.Null(Find("guardA"));
-        Assert.NotNull(Find("guardCorpse(Clone)"));
+        Assert.Single(Engine.Objects, o => o.name == "guardCorpse(Clone)");
         Assert.Contains("[Sound] guardCorpseCry", printed);
         Assert.Equal(1, GameController.gameResult.securityDied);
         Player.Instance.Damage(100);
@@ -207,6 +221,9 @@ public class LevelTests : Play
             "axis LookHorizontal 1", "wait 3", "axis LookHorizontal 0");
         Assert.Null(Find("guardA"));
         Assert.Null(Find("guardB"));
+        global::Level.Instance.securities = null;
+        Run("axis LookVertical 1", "wait 0.1", "axis LookVertical 0");
+        Assert.Equal(90, Player.Instance.transform.eulerAngles.z, 1);
         string printed = Run("axis Horizontal -1", "wait 1.2", "axis Horizontal 0", "axis Vertical -1", "wait 6");
         Assert.Contains("levelEnd {level: 1, isWin: True, activeWeapon: ak47, securityDied: 2}", printed);
         Assert.Equal(1, Pref("level"));
