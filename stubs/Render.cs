@@ -1,6 +1,7 @@
 // Stand-in for Unity's camera, renderers, sprites, materials, audio and animator. Nothing is drawn:
-// renderers know whether the main camera sees them, sources print the clips they play, and an
-// animator keeps its parameters and sends the animation events the host gives it.
+// renderers know whether the rendering camera, else the main camera, sees them, sources print the
+// clips they play, and an animator keeps its parameters and sends the animation events the host
+// gives it.
 using System;
 using System.Collections.Generic;
 using Host;
@@ -47,7 +48,7 @@ namespace UnityEngine
         {
             get
             {
-                Camera camera = Camera.main;
+                Camera camera = Camera.current ?? Camera.main;
                 return enabled && gameObject.alive && camera != null && camera.Sees(transform.position);
             }
         }
