@@ -59,7 +59,7 @@ public class Character : MonoBehaviour {
 
             if (weapon != null) {
                 // A weapon speed of 4 gives timeFireLeft 0.25.
-                weapon.timeFireLeft = (1.0f / (float)weapon.speed);
+                weapon.timeFireLeft = (1.0f / weapon.speed);
             } 
 
             // While a grenade throw animation runs, the animator and the fire and bullet positions
@@ -245,11 +245,11 @@ public class Character : MonoBehaviour {
 
             // The corpse z comes from the prefab, keeping its draw layer.
             var pos = new Vector3(transform.position.x, transform.position.y, diePref.transform.position.z);
-            var corpse = (GameObject)Instantiate(diePref, pos, Quaternion.identity);
+            var corpse = Instantiate(diePref, pos, Quaternion.identity);
 
             // A player death ends the round through the corpse; other deaths are counted in the
             // result.
-            if (tag.ToString() == "Player") {
+            if (tag == "Player") {
                 corpse.GetComponent<CharacterDie>().PlayerDie();
             } else {
                 GameController.gameResult.securityDied++;

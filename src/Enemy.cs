@@ -49,7 +49,7 @@ public class Enemy : Character {
         // The ray stops at the first collider in maskLook, so anything in that mask between guard
         // and player hides the player.
         RaycastHit2D hit = Physics2D.Raycast(transform.position, Player.Instance.transform.position - transform.position, 100, maskLook);
-        if (hit.collider != null && hit.collider.tag.ToString() == "Player") {
+        if (hit.collider != null && hit.collider.tag == "Player") {
             return true;
         }
 
@@ -64,7 +64,7 @@ public class Enemy : Character {
             return false;
         }
         RaycastHit2D hit = Physics2D.Raycast(transform.position, Player.Instance.transform.position - transform.position, 100, maskCanShoot);
-        if (hit.collider != null && hit.collider.tag.ToString() == "Player") {
+        if (hit.collider != null && hit.collider.tag == "Player") {
             return true;
         }
 

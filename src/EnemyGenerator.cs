@@ -31,7 +31,7 @@ public class EnemyGenerator : MonoBehaviour {
             if (playerDie) {
                 yield break;
             }
-            GameObject enemyGameObject = (GameObject)Instantiate(enemyPref, transform.position, transform.rotation);
+            GameObject enemyGameObject = Instantiate(enemyPref, transform.position, transform.rotation);
             Enemy enemy = enemyGameObject.GetComponent<Enemy>();
             // The prefab may keep Enemy disabled so it does not act before this spawn turns it on.
             enemy.enabled = true;

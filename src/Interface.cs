@@ -179,7 +179,7 @@ public class Interface : MonoBehaviour {
         int cartridgeCountNow = Player.Instance.weapon.cartridgeCount - Player.Instance.weapon.cartridgeLoaded;
         if (Player.Instance.weapon.unlimitedCartridges) {
             // Weapons with unlimited cartridges show the infinity sign as their reserve.
-            textCartridges.text = Player.Instance.weapon.cartridgeLoaded.ToString() + "/" + ((char)0x221e);
+            textCartridges.text = Player.Instance.weapon.cartridgeLoaded.ToString() + "/" + '\u221E';
         } else {
             textCartridges.text = Player.Instance.weapon.cartridgeLoaded.ToString() + "/" + cartridgeCountNow.ToString();
         }

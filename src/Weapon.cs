@@ -75,7 +75,7 @@ public class Weapon : MonoBehaviour {
         }
 
         Quaternion rotation = owner.transform.rotation;
-        GameObject bullet = (GameObject)Instantiate(bulletPref, position, rotation);
+        GameObject bullet = Instantiate(bulletPref, position, rotation);
         bullet.tag = owner.tag;
         Bullet bulletScript = bullet.GetComponent<Bullet>();
         bulletScript.damage = damage;
