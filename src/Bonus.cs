@@ -63,7 +63,7 @@ public class Bonus : MonoBehaviour {
             // Parts are not zero padded, so one hour and five minutes shows as 1:5:0.
             return timeLeft.Value.Hours.ToString() + ":" + timeLeft.Value.Minutes.ToString() + ":" + timeLeft.Value.Seconds.ToString();
         } else if (timeLeft.Value.Minutes > 0) {
-            return timeLeft.Value.Minutes.ToString() + ":" + timeLeft.Value.Seconds.ToString();;
+            return timeLeft.Value.Minutes.ToString() + ":" + timeLeft.Value.Seconds.ToString();
         }
         return timeLeft.Value.Seconds.ToString();
     }

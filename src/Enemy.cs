@@ -23,7 +23,7 @@ public class Enemy : Character {
         // Only guards with waypoints start a patrol path; with none, MoveByWaypoints does nothing
         // until a target is set.
         if (waypoints.Length > 0) {
-            seeker.StartPath(transform.position, waypoints[this.waypoint].position, OnPathComplete);
+            seeker.StartPath(transform.position, waypoints[waypoint].position, OnPathComplete);
         }
 
         weapon = Weapons.Instance.NewPistol(this, 100);
@@ -137,7 +137,7 @@ public class Enemy : Character {
 
             waypoint = Mathf.Clamp(waypoint + waypointDirect, 0, waypoints.Length - 1);
 
-            seeker.StartPath(transform.position, waypoints[this.waypoint].position, OnPathComplete);
+            seeker.StartPath(transform.position, waypoints[waypoint].position, OnPathComplete);
             return;
         }
         LookAt(path.vectorPath[0]);
@@ -177,7 +177,7 @@ public class Enemy : Character {
     public void OnPathComplete (Path p) {
         // Failed path results are dropped, so the guard keeps following its last good path.
         if (p.error == false) {
-            this.path = p;
+            path = p;
         }
     }
 }

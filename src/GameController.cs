@@ -61,7 +61,6 @@ public class GameController : MonoBehaviour {
             Instance = this;
             // Survives scene loads, so the first instance keeps the level prefabs and sound.
             DontDestroyOnLoad(gameObject);
-            Instance = this;
         }
     }
 	// Use this for initialization
