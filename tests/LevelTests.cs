@@ -1,4 +1,4 @@
-// The Level scene's jobs, played as a player does. Level 1 (level=0) is timed, level 2 (level=1) has
+// The Level scene, played as a player does. Level 1 (level=0) is timed, level 2 (level=1) has
 // the wall, the two guards, the pickups and the exit.
 using System.Linq;
 using Example;

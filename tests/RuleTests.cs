@@ -1,4 +1,4 @@
-// The rules the jobs rest on, where a fault could hide.
+// The rules the game rests on, where a fault could hide.
 using System;
 using Host;
 using UnityEngine;

@@ -1,4 +1,4 @@
-// The Shop scene's jobs, played as a player does.
+// The Shop scene, played as a player does.
 using System;
 using System.Globalization;
 using System.IO;
