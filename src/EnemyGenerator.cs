@@ -27,9 +27,9 @@ public class EnemyGenerator : MonoBehaviour {
     IEnumerator Generate () {
         yield return new WaitForSeconds(startTime);
         while (true) {
-            // Once the player is dead no more guards are sent.
+            // PlayerDie stops this coroutine, so this branch is not reached.
             if (playerDie) {
-                yield break;
+                yield return null;
             }
             GameObject enemyGameObject = Instantiate(enemyPref, transform.position, transform.rotation);
             Enemy enemy = enemyGameObject.GetComponent<Enemy>();
