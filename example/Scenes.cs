@@ -417,7 +417,7 @@ namespace Example
 
         static Enemy Guard(Level level, string name, float x, float y)
         {
-            GameObject copy = (GameObject)Object.Instantiate(guard, new Vector3(x, y, 0), Quaternion.identity);
+            GameObject copy = Object.Instantiate(guard, new Vector3(x, y, 0), Quaternion.identity);
             copy.name = name;
             copy.transform.parent = level.securities;
             return copy.GetComponent<Enemy>();
